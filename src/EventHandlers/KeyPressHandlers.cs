@@ -1,0 +1,59 @@
+using DORVANIA.Enum;
+
+namespace DORVANIA.EventHandlers
+{
+    internal class KeyPressHandlers
+    {
+        private readonly MainForm _formInstance;
+
+        public KeyPressHandlers(MainForm formInstance)
+        {
+            _formInstance = formInstance;
+        }
+
+        /// <summary>
+        /// KeyPress fires before the key changes Text, so this length check is one key behind.
+        /// PasswordTextBox_TextChanged sets the final button state.
+        /// </summary>
+        internal void PasswordTextBox_KeyPress(object? sender, KeyPressEventArgs e)
+        {
+            if (_formInstance.PasswordTextBox.Text.Length >= 4)
+            {
+                _formInstance.ConnectBottom.Enabled = true;
+            }
+            else
+            {
+                _formInstance.ConnectBottom.Enabled = false;
+            }
+            // BackSpace KeyNum = 8
+            if ((e.KeyChar < 48 || e.KeyChar > 57) && e.KeyChar != 8)
+            {
+                // Only the digits 0 to 9 and Backspace get through. Any other key is discarded.
+                e.Handled = true;
+            }
+        }
+
+        /// <summary>
+        /// result is true only when the text has at least 4 characters and int.TryParse accepts it.
+        /// For example, "12345678901" exceeds the int range and fails.
+        /// </summary>
+        internal void canConnect(out bool result)
+        {
+            int password;
+            if (_formInstance.PasswordTextBox.Text.Length < 4)
+            {
+                _formInstance.errorMessageLebal.Text = "※Password error";
+                result = false;
+            }
+            else if (!int.TryParse(_formInstance.PasswordTextBox.Text, out password))
+            {
+                _formInstance.errorMessageLebal.Text = "※Password error";
+                result = false;
+            }
+            else
+            {
+                result = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,42 @@
+namespace DORVANIA.FormControls
+{
+    public class FormComboBox : ComboBox
+    {
+        public FormComboBox()
+        {
+            // OwnerDrawVariable makes OnDrawItem paint every entry. DropDownList allows only
+            // values from the item list and no typed text.
+            DrawMode = DrawMode.OwnerDrawVariable;
+            DropDownStyle = ComboBoxStyle.DropDownList;
+            SuspendLayout();
+            ResumeLayout();
+        }
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            e.DrawBackground();
+            // The index is -1 when the edit area is drawn with nothing selected. The background is
+            // still drawn first so that the area is cleared.
+            if (e.Index < 0 || e.Index >= Items.Count)
+            {
+                return;
+            }
+            string itemText = GetItemText(Items[e.Index]);
+            using (SolidBrush brush = new(ForeColor))
+            {
+                // Y is the item's bottom edge minus 10 pixels. For an item from y=0 to y=20,
+                // drawing starts at y=10.
+                e.Graphics.DrawString(itemText, new Font("Microsoft JhengHei UI Light", 12), brush, e.Bounds.Left, e.Bounds.Bottom - 10);
+                e.Graphics.Flush();
+            }
+        }
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            // Subtracting 1 keeps the 1-pixel border inside the control. A 284x36 box gets a
+            // rectangle from (0,0) to (283,35).
+            Rectangle borderRect = new(0, 0, Width - 1, Height - 1);
+            e.Graphics.DrawRectangle(new Pen(Color.Gray), borderRect);
+            e.Graphics.Flush();
+        }
+    }
+}
