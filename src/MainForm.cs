@@ -21,7 +21,7 @@ public partial class MainForm : Form
         internal string? productId { get; set; }
     }
     #endregion
-    internal List<ComboBoxData> ComboBoxList = new();
+    internal static List<ComboBoxData> ComboBoxList = new();
 
     /// <summary>
     /// Worker Thread
@@ -123,7 +123,7 @@ public partial class MainForm : Form
         comPortLabel.Size = new System.Drawing.Size(340, 18);
         deviceComboBox.Font = new System.Drawing.Font("Microsoft JhengHei UI Light", 12F);
         deviceComboBox.Name = "colorComboBox";
-        deviceComboBox.SelectedIndex = 0;
+        deviceComboBox.SelectedIndex = -1;
         deviceComboBox.Size = new System.Drawing.Size(284, 36);
         deviceComboBox.Refresh();
         // Image.FromFile keeps each file locked until the image is disposed. These paths also

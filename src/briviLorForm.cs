@@ -1,14 +1,12 @@
 using DORVANIA.Controls;
 using DORVANIA.EventHandlers;
 using DORVANIA.FormControls;
-using Helpers;
 using DORVANIA.Helpers;
 using DORVANIA.Properties;
 using System.Runtime.InteropServices;
 using System.Collections.Concurrent;
 using DORVANIA.Forms.Alert;
-using static UploadImages;
-using Widget;
+using static DORVANIA.UploadImages;
 using System.Buffers;
 
 namespace DORVANIA

@@ -1,10 +1,12 @@
+using DORVANIA.Controls;
+
 namespace DORVANIA.FormControls
 {
     /// <summary>
     /// Flat button with three background colours: index 0 when enabled, 1 on hover, 2 when
     /// disabled.
     /// </summary>
-    public class FillButton : Button
+    public class FillButton : CustomButton
     {
         private readonly Color[] colors = new Color[3]
             {

@@ -8,7 +8,7 @@ namespace DORVANIA.FormControls
     /// Text box with a fixed light-grey look, so forms get the same colours, fonts and sizing
     /// without setting them in the designer.
     /// </summary>
-    public class FormTextBox : CustomTextBox
+    public partial class FormTextBox : CustomTextBox
     {
         public FormTextBox()
         {
@@ -42,6 +42,11 @@ namespace DORVANIA.FormControls
             // The watermark font is 10pt against 12pt for typed text, so the hint reads smaller
             // than real input.
             WaterMarkFont = new Font("微软雅黑", 10F, FontStyle.Regular, GraphicsUnit.Point);
+            _borderColor = Color.Gray;
+            _waterText = "";
+            BorderStyle = BorderStyle.FixedSingle;
+            Enter += new System.EventHandler(this.OnEnter);
+            Leave += new System.EventHandler(this.OnLeave);
         }
     }
 

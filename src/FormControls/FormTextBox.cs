@@ -1,17 +1,9 @@
 namespace DORVANIA.FormControls
 {
-    public partial class FormTextBox : TextBox
+    public partial class FormTextBox : CustomTextBox
     {
         public Color _borderColor;
         public string _waterText;
-        public FormTextBox()
-        {
-            _borderColor = Color.Gray;
-            _waterText = "";
-            BorderStyle = BorderStyle.FixedSingle;
-            Enter += new System.EventHandler(this.OnEnter);
-            Leave += new System.EventHandler(this.OnLeave);
-        }
 
         #region TextView
         /// <summary>

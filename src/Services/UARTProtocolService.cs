@@ -3,8 +3,7 @@ using DORVANIA.Enum;
 using DORVANIA.Helpers;
 using Newtonsoft.Json;
 using System.Text.Json;
-using DORVANIA.Helpers.EPDCommunicatorHelper;
-using DORVANIA.Models;
+using static DORVANIA.Helpers.EPDCommunicatorHelper;
 using JsonSerializer = System.Text.Json.JsonSerializer;
 
 namespace DORVANIA.Services
