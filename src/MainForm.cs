@@ -112,7 +112,7 @@ public partial class MainForm : Form
         connectDeviceLabel.Text = "Connect Device";
         connectDeviceLabel.AutoSize = true;
         connectDeviceLabel.Font = new System.Drawing.Font("Microsoft JhengHei UI", 18F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
-        connectDeviceLabel.ForeColor = System.Drawing.SystemColors.ActiveCaptionText;
+        connectDeviceLabel.ForeColor = System.Drawing.SystemColors.ControlText;
         connectDeviceLabel.Name = "connectDeviceLabel";
         connectDeviceLabel.Size = new System.Drawing.Size(340, 28);
         comPortLabel.Text = "COM Port";

@@ -106,7 +106,7 @@ namespace DORVANIA
             connectDeviceLabel.Text = $"Drag and drop an image, or";
             connectDeviceLabel.AutoSize = true;
             connectDeviceLabel.Font = new Font("Microsoft JhengHei UI", 13F, FontStyle.Bold, GraphicsUnit.Point);
-            connectDeviceLabel.ForeColor = SystemColors.ActiveCaptionText;
+            connectDeviceLabel.ForeColor = SystemColors.ControlText;
             connectDeviceLabel.Name = "connectDeviceLabel";
             connectDeviceLabel.Size = new Size(150, 32);
             connectDeviceLabel.Location = new Point(132, 136);

@@ -6,9 +6,28 @@ namespace DORVANIA.EventHandlers
     {
         private readonly MainForm _formInstance;
 
+        private readonly briviLorForm _briviLorForm;
+
         public KeyPressHandlers(MainForm formInstance)
         {
             _formInstance = formInstance;
+        }
+
+        public KeyPressHandlers(briviLorForm briviLorForm)
+        {
+            _briviLorForm = briviLorForm;
+        }
+
+        /// <summary>
+        /// Enter commits the interval time the same way leaving the box does.
+        /// </summary>
+        internal void maskedTextBox_KeyPress(object? sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar == (char)Keys.Enter)
+            {
+                new LostFocusHandlers(_briviLorForm).MaskedTextBox_LostFocus(sender, e);
+                e.Handled = true;
+            }
         }
 
         /// <summary>

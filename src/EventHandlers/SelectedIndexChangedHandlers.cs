@@ -1,4 +1,5 @@
 using DORVANIA.Enum;
+using DORVANIA.Helpers;
 using DORVANIA.Properties;
 
 namespace DORVANIA.EventHandlers
@@ -60,6 +61,7 @@ namespace DORVANIA.EventHandlers
                 // ProductId stores the id exactly as returned. An unknown id keeps its own value
                 // here, even though the picture falls back to TELDATRA.
                 _formInstance.ProductId = dataSelectHandlers.ProductIdItem((string)_formInstance.deviceComboBox.SelectedItem!);
+                new USBHubHelper().ShowProduct(_formInstance);
             }
             else
             {

@@ -1,3 +1,5 @@
+using DORVANIA.Controls;
+
 namespace DORVANIA.FormControls
 {
     public partial class FormTextBox : CustomTextBox

@@ -114,11 +114,11 @@ namespace DORVANIA.Helpers
                             ReceivedJson = RemoveCRC(ReceivedJson);
                             ReceivedJson = FixIncompleteJson(ReceivedJson);
 
-                            _dataReceivedEvent.Set(); // 发出数据接收的信号
                             // This discards the port buffers and the builder after the reply.
-                            // Clearing also resets the event just set, so a waiter that has not
-                            // yet woken from WaitOne may miss the signal and then time out.
+                            // Clearing resets the event, so it runs before the signal: a Set
+                            // followed at once by a Reset can miss the waiter in WaitOne.
                             ClearWaitForData();
+                            _dataReceivedEvent.Set(); // 发出数据接收的信号
                             break;
 
                         }
