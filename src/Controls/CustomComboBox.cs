@@ -54,7 +54,7 @@ namespace DORVANIA.Controls
 	/// Gets or Sets the drop down  list background color when part of the menu is in hover state.
 	/// </summary>
 	public Color HoverDropDownFillColor {
-		get { return this.hoverdropdownfillColor; }
+		get { return customDropDown.hoverdropdownfillColor; }
 		set {
 			customDropDown.hoverdropdownfillColor = value;
 			this.Invalidate();
@@ -64,7 +64,7 @@ namespace DORVANIA.Controls
 	/// Gets or Sets the drop down  list foreground color when part of the menu is in hover state.
 	/// </summary>
 	public Color HoverDropDownForeColor {
-		get { return this.hoverdropdownforeColor; }
+		get { return customDropDown.hoverdropdownforeColor; }
 		set {
 			customDropDown.hoverdropdownforeColor = value;
 			this.Invalidate();
@@ -74,7 +74,7 @@ namespace DORVANIA.Controls
 	/// Gets or Sets the drop down list background color when the menu as been selected.
 	/// </summary>
 	public Color SelectedDropDownFillColor {
-		get { return this.selecteddropdownfillColor; }
+		get { return customDropDown.selecteddropdownfillColor; }
 		set {
 			customDropDown.selecteddropdownfillColor = value;
 			this.Invalidate();
@@ -84,7 +84,7 @@ namespace DORVANIA.Controls
 	/// Gets or Sets the drop dowm list foreground color when the drop donw menu has been selected.
 	/// </summary>
 	public Color SelectedDropDownForeColor {
-		get { return this.selecteddropdownforeColor; }
+		get { return customDropDown.selecteddropdownforeColor; }
 		set {
 			customDropDown.selecteddropdownforeColor = value;
 			this.Invalidate();
@@ -221,8 +221,9 @@ namespace DORVANIA.Controls
 
 		base.OnPaint(e);
 
-		// The relative path is resolved against the process's current directory.
-		Image image = System.Drawing.Image.FromFile("images\\dropdown.png");
+		// The relative path is resolved against the process's current directory. The image is
+		// released after the paint, so the file is not held open.
+		using Image image = System.Drawing.Image.FromFile("images\\dropdown.png");
 		if (image != null)
 		{
 			Rectangle rect = this.ClientRectangle;
@@ -278,6 +279,11 @@ namespace DORVANIA.Controls
 		if (disposing && (components != null))
 		{
 			components.Dispose();
+		}
+		// The drop-down is a window of its own, not a child control, so it is released here.
+		if (disposing)
+		{
+			customDropDown.Dispose();
 		}
 		base.Dispose(disposing);
 	}

@@ -585,6 +585,7 @@ namespace DORVANIA.Controls
             private const int WM_POINTERUP = 0x0247;
             private const int WM_LBUTTONDOWN = 0x0201;
             private const int WM_LBUTTONUP = 0x0202;
+            private const int MK_LBUTTON = 0x0001;
 
             [DefaultValue(false)]
             public bool TouchPressClick { get; set; } = false;
@@ -600,6 +601,10 @@ namespace DORVANIA.Controls
                     {
                         case WM_POINTERDOWN:
                         case WM_POINTERUP:
+                            // Pointer messages carry screen coordinates and pointer flags, the
+                            // button messages take client coordinates and key flags.
+                            Point point = PointToClient(new Point((short)(long)m.LParam, (short)((long)m.LParam >> 16)));
+                            int lParam = (point.Y << 16) | (point.X & 0xFFFF);
                             switch (m.Msg)
                             {
                                 case WM_POINTERDOWN:
@@ -607,10 +612,10 @@ namespace DORVANIA.Controls
                                     // handled after this message returns. The pointer message
                                     // itself is not passed to the base, so only the mouse version
                                     // reaches the panel.
-                                    PostMessage(m.HWnd, WM_LBUTTONDOWN, (int)m.WParam, (int)m.LParam);
+                                    PostMessage(m.HWnd, WM_LBUTTONDOWN, MK_LBUTTON, lParam);
                                     break;
                                 case WM_POINTERUP:
-                                    PostMessage(m.HWnd, WM_LBUTTONUP, (int)m.WParam, (int)m.LParam);
+                                    PostMessage(m.HWnd, WM_LBUTTONUP, 0, lParam);
                                     break;
                             }
                             break;
@@ -709,11 +714,17 @@ namespace DORVANIA.Controls
         [DefaultValue('\0')]
         public char PasswordEncode { get { return PasswordChar; } set { PasswordChar = value; } }
 
+        /// <summary>
+        /// True once a character is typed. With a mask, Text and TextLength also count the mask's
+        /// literals (and under Mono its empty positions), so the typed positions are counted.
+        /// </summary>
+        private bool HasText => MaskedTextProvider == null ? TextLength > 0 : MaskedTextProvider.AssignedEditPositionCount > 0;
+
         private void DrawWaterMark()
         {
             // Creates the panel only when none exists and the text is empty, so repeated calls
             // never stack panels.
-            if (waterMarkContainer == null && !(Text.Length > 0))
+            if (waterMarkContainer == null && !HasText)
             {
                 waterMarkContainer = new PanelEx();
                 waterMarkContainer.Paint += OnPaintWaterMark;
@@ -747,6 +758,7 @@ namespace DORVANIA.Controls
             if (waterMarkContainer != null)
             {
                 Controls.Remove(waterMarkContainer);
+                waterMarkContainer.Dispose();
                 // Cleared so that the next DrawWaterMark call can build a fresh panel.
                 waterMarkContainer = null;
             }
@@ -772,7 +784,7 @@ namespace DORVANIA.Controls
         /// </summary>
         private void HasFocus(object sender, EventArgs e)
         {
-            if (!(TextLength > 0))
+            if (!HasText)
             {
                 RemoveWaterMark();
                 DrawWaterMark();
@@ -787,7 +799,7 @@ namespace DORVANIA.Controls
         /// </summary>
         private void HasFocusLeave(object sender, EventArgs e)
         {
-            if (TextLength > 0)
+            if (HasText)
             {
                 RemoveWaterMark();
             }
@@ -806,7 +818,7 @@ namespace DORVANIA.Controls
         /// </summary>
         private void HasTextChanged(object sender, EventArgs e)
         {
-            if (TextLength > 0)
+            if (HasText)
             {
                 RemoveWaterMark();
             }
@@ -844,6 +856,7 @@ namespace DORVANIA.Controls
             private const int WM_POINTERUP = 0x0247;
             private const int WM_LBUTTONDOWN = 0x0201;
             private const int WM_LBUTTONUP = 0x0202;
+            private const int MK_LBUTTON = 0x0001;
 
             [DefaultValue(false)]
             public bool TouchPressClick { get; set; } = false;
@@ -859,13 +872,17 @@ namespace DORVANIA.Controls
                     {
                         case WM_POINTERDOWN:
                         case WM_POINTERUP:
+                            // Pointer messages carry screen coordinates and pointer flags, the
+                            // button messages take client coordinates and key flags.
+                            Point point = PointToClient(new Point((short)(long)m.LParam, (short)((long)m.LParam >> 16)));
+                            int lParam = (point.Y << 16) | (point.X & 0xFFFF);
                             switch (m.Msg)
                             {
                                 case WM_POINTERDOWN:
-                                    PostMessage(m.HWnd, WM_LBUTTONDOWN, (int)m.WParam, (int)m.LParam);
+                                    PostMessage(m.HWnd, WM_LBUTTONDOWN, MK_LBUTTON, lParam);
                                     break;
                                 case WM_POINTERUP:
-                                    PostMessage(m.HWnd, WM_LBUTTONUP, (int)m.WParam, (int)m.LParam);
+                                    PostMessage(m.HWnd, WM_LBUTTONUP, 0, lParam);
                                     break;
                             }
                             break;

@@ -457,6 +457,7 @@ namespace DORVANIA.Controls
             set
             {
                 selectionStart = value;
+                box.SelectionStart = value;
                 Invalidate();
             }
         }
@@ -693,8 +694,8 @@ namespace DORVANIA.Controls
 
         public String TextContent
         {
-            get { return innerTextBox.Text; }
-            set { innerTextBox.Text = value; }
+            get { return box.Text; }
+            set { box.Text = value; }
         }
 
         #endregion
@@ -759,6 +760,8 @@ namespace DORVANIA.Controls
             private const int WM_LBUTTONDOWN = 513;
 
             private const int WM_LBUTTONUP = 514;
+
+            private const int MK_LBUTTON = 1;
             #endregion
 
             /// <summary>
@@ -769,9 +772,9 @@ namespace DORVANIA.Controls
 
             /// <summary>
             /// With TouchPressClick set, only pointer down and pointer up are intercepted: each is
-            /// swallowed and reposted as a left-button message with the same wParam and lParam.
-            /// Every other message still reaches base.WndProc. PostMessage queues the new message,
-            /// so the click is handled after this call returns, not inside it.
+            /// swallowed and reposted as a left-button message at the same point, in client
+            /// coordinates. Every other message still reaches base.WndProc. PostMessage queues the
+            /// new message, so the click is handled after this call returns, not inside it.
             /// </summary>
             protected override void WndProc(ref Message m)
             {
@@ -783,10 +786,14 @@ namespace DORVANIA.Controls
                         case WM_POINTERUP: break;
                         default: base.WndProc(ref m); return;
                     }
+                    // Pointer messages carry screen coordinates and pointer flags, the button
+                    // messages take client coordinates and key flags.
+                    Point point = PointToClient(new Point((short)(long)m.LParam, (short)((long)m.LParam >> 16)));
+                    int lParam = (point.Y << 16) | (point.X & 0xFFFF);
                     switch (m.Msg)
                     {
-                        case WM_POINTERDOWN: PostMessage(m.HWnd, WM_LBUTTONDOWN, (int)m.WParam, (int)m.LParam); break;
-                        case WM_POINTERUP: PostMessage(m.HWnd, WM_LBUTTONUP, (int)m.WParam, (int)m.LParam); break;
+                        case WM_POINTERDOWN: PostMessage(m.HWnd, WM_LBUTTONDOWN, MK_LBUTTON, lParam); break;
+                        case WM_POINTERUP: PostMessage(m.HWnd, WM_LBUTTONUP, 0, lParam); break;
                     }
                 }
                 else

@@ -22,10 +22,10 @@ namespace DORVANIA.FormControls
             }
             string itemText = GetItemText(Items[e.Index]);
             using (SolidBrush brush = new(ForeColor))
+            using (Font font = new Font("Microsoft JhengHei UI Light", 12))
             {
-                // Y is the item's bottom edge minus 10 pixels. For an item from y=0 to y=20,
-                // drawing starts at y=10.
-                e.Graphics.DrawString(itemText, new Font("Microsoft JhengHei UI Light", 12), brush, e.Bounds.Left, e.Bounds.Bottom - 10);
+                // The text starts at the item's top edge, so it stays inside the item.
+                e.Graphics.DrawString(itemText, font, brush, e.Bounds.Left, e.Bounds.Top);
                 e.Graphics.Flush();
             }
         }
@@ -35,7 +35,8 @@ namespace DORVANIA.FormControls
             // Subtracting 1 keeps the 1-pixel border inside the control. A 284x36 box gets a
             // rectangle from (0,0) to (283,35).
             Rectangle borderRect = new(0, 0, Width - 1, Height - 1);
-            e.Graphics.DrawRectangle(new Pen(Color.Gray), borderRect);
+            using Pen pen = new Pen(Color.Gray);
+            e.Graphics.DrawRectangle(pen, borderRect);
             e.Graphics.Flush();
         }
     }

@@ -84,6 +84,9 @@ namespace DORVANIA.Tests
             Assert.True(form.ConnectBottom.Enabled);
             form.PasswordTextBox.Text = "12";
             Assert.False(form.ConnectBottom.Enabled);
+            form.PasswordTextBox.TextContent = "4321";
+            form.PasswordTextBox.SelectionStart = 2;
+            Assert.Equal(("4321", 2), (form.PasswordTextBox.Text, form.PasswordTextBox.Controls.OfType<TextBox>().Single().SelectionStart));
 
             Image hiddenIcon = form.PasswordButton.Image;
             Assert.Equal('*', form.PasswordTextBox.PasswordEncode);
