@@ -217,6 +217,8 @@ public partial class MainForm : Form
     /// </summary>
     internal void CustmerLoad()
     {
+        // The "No device found" label is built anew on each call, so the old one is released.
+        briviLorIndexPanel.Controls["noDevice"]?.Dispose();
         briviLorIndexPanel.Controls.Clear();
         ComponentResourceManager resources = new(typeof(MainForm));
         if (LoadCondition == Enum.FormLoadConditionEnum.Index)
@@ -225,6 +227,7 @@ public partial class MainForm : Form
             if (deviceComboBox.Items.Count == 0)
             {
                 Label noDevice = new();
+                noDevice.Name = "noDevice";
                 noDevice.Text = "No device found";
                 noDevice.Font = new Font("Microsoft JhengHei UI", 8F, FontStyle.Bold, GraphicsUnit.Point);
                 noDevice.ForeColor = System.Drawing.Color.Red;

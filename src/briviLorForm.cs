@@ -49,10 +49,9 @@ namespace DORVANIA
             InitializeForm();
             InitializeComponent();
             // InitializeImageForm creates BottomPanel, Rightpanel, PreviewPictureBox and the other
-            // image-page controls on this thread. imageUploadLoad and briviLorForm_Load read those
-            // fields.
-            Thread thread = new Thread(InitializeImageForm);
-            thread.Start();
+            // image-page controls on this thread, before Load. imageUploadLoad and
+            // briviLorForm_Load read those fields.
+            InitializeImageForm();
         }
 
         #region Initialization Form

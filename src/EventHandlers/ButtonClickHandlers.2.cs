@@ -72,10 +72,11 @@ namespace DORVANIA.EventHandlers
             }
             else
             {
-                // Runs on a worker thread so the UI stays live while the serial exchange runs. On
-                // failure the service is expected to leave its reason in
-                // GlobalSettings.originalErrorMessage, which is shown below.
-                submit = await Task.Run(() => UARTProtocolService.ConnectAsync(_mainForm.PasswordTextBox.Text, _briviLorForm));
+                // Runs on a worker thread so the UI stays live while the serial exchange runs; the
+                // password is read here, on the UI thread. On failure the service is expected to
+                // leave its reason in GlobalSettings.originalErrorMessage, which is shown below.
+                string password = _mainForm.PasswordTextBox.Text;
+                submit = await Task.Run(() => UARTProtocolService.ConnectAsync(password, _briviLorForm));
             }
 
             if (submit)
@@ -323,7 +324,7 @@ namespace DORVANIA.EventHandlers
             bool AlertAnswer = false;
 
             // 创建 OpenFileDialog 控件
-            OpenFileDialog openFileDialog = new OpenFileDialog();
+            using OpenFileDialog openFileDialog = new OpenFileDialog();
 
             // 启用多选支持
             openFileDialog.Multiselect = true;

@@ -147,8 +147,8 @@ namespace DORVANIA.Helpers
 
             bool resultFromForm = _briviLorForm.AlertForm.Result;
             // Loading resumes only when the alert returned true. If it was cancelled, the loading
-            // form stays hidden.
-            if (_briviLorForm.customWaitForm != null && _briviLorForm.AlertForm.Result)
+            // form stays hidden; one already closed is not shown again.
+            if (_briviLorForm.customWaitForm != null && !_briviLorForm.customWaitForm.IsDisposed && _briviLorForm.AlertForm.Result)
             {
                 _briviLorForm.customWaitForm.Show();
             }

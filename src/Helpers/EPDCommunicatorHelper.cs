@@ -70,6 +70,7 @@ namespace DORVANIA.Helpers
             {
                 //发送命令前，清空上一次结果
                 ClearWaitForData();
+                ReceivedJson = "";
 
                 // 计算并添加CRC
                 byte[] fullMessage = CalculateCRC(data);
@@ -88,9 +89,8 @@ namespace DORVANIA.Helpers
             private void SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
             {
 
-                // The result is reset at the start of every event, so a later event that has no
-                // '}' leaves ReceivedJson empty.
-                ReceivedJson = "";
+                // The result is only replaced by a complete reply: bytes that come on their own,
+                // such as the CRC after the closing brace, leave the stored reply as it is.
                 byte[] buffer = new byte[256];
 
                 try
@@ -203,16 +203,14 @@ namespace DORVANIA.Helpers
 
 
             /// <summary>
-            /// Clears ReceivedJson and then blocks the calling thread for up to the timeout. A
-            /// timeout is not reported, so callers tell it apart by finding ReceivedJson empty.
+            /// Blocks the calling thread until a reply is stored or the timeout ends; a reply that
+            /// came before the wait is kept. A timeout is not reported, so callers tell it apart by
+            /// finding ReceivedJson empty, as SendUartCommand clears it before sending.
             /// </summary>
             public void WaitForData(TimeSpan timeout)
             {
                 try
                 {
-                    //等待接收信息之前，先清空ReceivedJson
-                    ReceivedJson = "";
-
                     _dataReceivedEvent.WaitOne(timeout);
 
                 }

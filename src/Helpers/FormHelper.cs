@@ -108,8 +108,8 @@ namespace DORVANIA.Helpers
             int pictureCount = files.Length + UploadImages.imageDataList.Count;
 
             Button AddButton = FindButtonByName(_briviLorForm.BottomPanel, "plusButton");
-            // Exactly 16 disables the add button before any check runs. A later refusal or cancel
-            // in this method does not re-enable it.
+            // Exactly 16 disables the add button before any check runs. A cancel at the format or
+            // colour question enables it again, since nothing was added.
             if (AddButton != null && pictureCount == 16)
             {
                 AddButton.Enabled = false;
@@ -127,8 +127,8 @@ namespace DORVANIA.Helpers
                 return;
             }
 
-            // CloseLoading is only reached through the finally block around the conversion, so the
-            // loading alert is closed on the paths that get there.
+            // CloseLoading is reached through the finally block around the conversion. A cancel
+            // at the format or colour question, while the loading form is hidden, closes it there.
             await _childFormHelper.AlertLoading();
 
             // 判斷影像格式
@@ -146,6 +146,8 @@ namespace DORVANIA.Helpers
                     }
                     else
                     {
+                        _briviLorForm.customWaitForm.Close();
+                        if (AddButton != null) AddButton.Enabled = true;
                         return;
                     }
                 }
@@ -168,6 +170,8 @@ namespace DORVANIA.Helpers
                     }
                     else
                     {
+                        _briviLorForm.customWaitForm.Close();
+                        if (AddButton != null) AddButton.Enabled = true;
                         return;
                     }
                 }
@@ -565,7 +569,7 @@ namespace DORVANIA.Helpers
                 return;
             // Every entry is cleared, then the start screen is loaded.
             UploadImages.imageDataList.Clear();
-            _childFormHelper.AlertDone();
+            await _childFormHelper.AlertDone();
 
             // 有刪除按鈕後要打開讓使用可以按上傳
             Button AddButton = FindButtonByName(_briviLorForm.BottomPanel, "plusButton");

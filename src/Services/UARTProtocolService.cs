@@ -34,7 +34,7 @@ namespace DORVANIA.Services
                     byte[]? binaryImage = null;
 
                     // The conversion depends on the panel's colour set. Only "BWRY" and "BWR" are
-                    // handled.
+                    // handled; for another the transfer fails.
                     switch (DeviceInfo.ColorType)
                     {
                         case "BWRY":
@@ -46,7 +46,7 @@ namespace DORVANIA.Services
                     }
 
                     // Image
-                    submit = await Task.Run(() => SendPacketsAsync(binaryImage, BinaryTypeEnum.Picture, DeviceInfo.ImagePacketSize, imageIndex + 1));
+                    submit = binaryImage != null && await Task.Run(() => SendPacketsAsync(binaryImage, BinaryTypeEnum.Picture, DeviceInfo.ImagePacketSize, imageIndex + 1));
 
                     if (!submit) break;
                 }
@@ -85,7 +85,8 @@ namespace DORVANIA.Services
                         break;
                 }
 
-                submit = await Task.Run(() => SendPacketsAsync(binaryImage, BinaryTypeEnum.Preview, DeviceInfo.ImagePacketSize));
+                // A panel colour set other than the two above fails the print.
+                submit = binaryImage != null && await Task.Run(() => SendPacketsAsync(binaryImage, BinaryTypeEnum.Preview, DeviceInfo.ImagePacketSize));
             }
 
             return submit;

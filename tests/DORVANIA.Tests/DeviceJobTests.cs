@@ -95,6 +95,18 @@ namespace DORVANIA.Tests
         }
 
         [Fact]
+        public void TransferAndPrintFailForAPanelOfAnotherColourSet()
+        {
+            LogIn();
+            Load(Picture("a.png", 0));
+            DeviceInfo.ColorType = "BW";
+
+            UARTProtocolService service = new UARTProtocolService();
+            Assert.False(Task.Run(() => service.TransferAsync(10)).Result);
+            Assert.False(Task.Run(() => service.PrintAsync(0)).Result);
+        }
+
+        [Fact]
         public void TransferWithAnIntervalOfZeroIsRefusedByTheDevice()
         {
             LogIn();

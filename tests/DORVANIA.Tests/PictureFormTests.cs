@@ -69,6 +69,7 @@ namespace DORVANIA.Tests
             Ui.Pump(() => !form.maskPanel.Visible);
             Assert.Empty(UploadImages.imageDataList);
             Assert.Contains(form.updateImagePanel, form.briviLorPanel.Controls.Cast<Control>());
+            Assert.Empty(form.maskPanel.Controls.OfType<CustomWaitForm>());
         }
 
         [Fact]
@@ -149,6 +150,12 @@ namespace DORVANIA.Tests
             Ui.Pump(() => Thumbnail(1) != null && !form.maskPanel.Visible);
             Assert.Equal(new[] { "first.png", "added.png" }, UploadImages.imageDataList.Select(d => d.fileName));
             Assert.Equal(new[] { 0, 1 }, UploadImages.imageDataList.Select(d => d.orderNo));
+
+            // A later confirmed alert does not bring back the closed loading form.
+            form.sortButton.PerformClick();
+            Ui.WaitAlert<OrderImagesAlert>(form).Controls.OfType<FillButton>().First().PerformClick();
+            Ui.Pump(() => !form.maskPanel.Visible);
+            Assert.False(form.customWaitForm.Visible);
         }
 
         [Fact]
@@ -202,6 +209,10 @@ namespace DORVANIA.Tests
             box.Text = "25";
             Call(box, "Box_OnKeyPress", box, new KeyPressEventArgs('\r'));
             Assert.Equal(("24:00:00", 86400), (box.Text, form.intervals));
+
+            // Emptied, the box lays its hint panel over itself again.
+            box.Text = "";
+            Assert.Single(box.Controls.OfType<CustomMaskedTextBoxControl>().Single().Controls.OfType<Panel>());
         }
 
         [Fact]
@@ -225,7 +236,7 @@ namespace DORVANIA.Tests
                 new ImageHelper().ConvertImageList(pictures);
             main = new MainForm();
             form = new briviLorForm(main);
-            Ui.Pump(() => form.BWRYDPictureBox?.FocusSize == 2);
+            Assert.Equal(2, form.BWRYDPictureBox?.FocusSize);
             form.Show();
             Ui.Pump(() => form.Visible);
         }

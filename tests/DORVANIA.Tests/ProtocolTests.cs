@@ -95,6 +95,31 @@ namespace DORVANIA.Tests
             }
         }
 
+        [Fact]
+        public void AReplyIsKeptWhenItComesBeforeTheWaitAndItsCrcComesApart()
+        {
+            Ui.Start();
+            GlobalSettings.Connect?.Close();
+            EPDCommunicator link = new EPDCommunicator();
+            Assert.True(link.ConnectEPDCommunicator("COM3", 115200));
+            try
+            {
+                object port = typeof(EPDCommunicator).GetField("_serialPort", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(link);
+                MethodInfo deliver = port.GetType().GetMethod("Deliver", BindingFlags.NonPublic | BindingFlags.Instance);
+                byte[] reply = EPDCommunicator.CalculateCRC(Encoding.ASCII.GetBytes("{\"status\":\"pass\"}"));
+
+                deliver.Invoke(port, new object[] { reply.Take(reply.Length - 4).ToArray() });
+                deliver.Invoke(port, new object[] { reply.Skip(reply.Length - 4).ToArray() });
+                link.WaitForData(TimeSpan.FromSeconds(1));
+
+                Assert.Equal("{\"status\":\"pass\"}", link.ReceivedJson);
+            }
+            finally
+            {
+                link.Close();
+            }
+        }
+
         private static string ConfigPicture(int imageCount, int intervals)
         {
             MethodInfo config = typeof(UARTProtocolService).GetMethod("ConfigPictureJsonString", BindingFlags.NonPublic | BindingFlags.Instance);

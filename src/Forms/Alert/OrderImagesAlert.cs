@@ -328,7 +328,10 @@ namespace DORVANIA.Forms.Alert
         {
             ChildFormHelper childFormHelper = new ChildFormHelper(briviLorForm);
             // Closing drops the edited order by reloading from the shared list, which was left
-            // unchanged because the constructor made a deep copy.
+            // unchanged because the constructor made a deep copy. The copy's own bitmaps go with it.
+            foreach (UploadImages.ImageData copy in tempImageDatas)
+                foreach (Bitmap bitmap in new[] { copy.originalImage, copy.bwryImage, copy.bwImage, copy.bwryDitheringImage, copy.bwDitheringImage, copy.finnalImage })
+                    bitmap?.Dispose();
             tempImageDatas = UploadImages.imageDataList.ToList();
             briviLorIndexLoad();
             Result = false;
