@@ -718,7 +718,7 @@ namespace DORVANIA.Controls
         /// True once a character is typed. With a mask, Text and TextLength also count the mask's
         /// literals (and under Mono its empty positions), so the typed positions are counted.
         /// </summary>
-        private bool HasText => MaskedTextProvider == null ? TextLength > 0 : MaskedTextProvider.AssignedEditPositionCount > 0;
+        private bool HasText => (MaskedTextProvider?.AssignedEditPositionCount ?? TextLength) > 0;
 
         private void DrawWaterMark()
         {
