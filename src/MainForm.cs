@@ -78,8 +78,8 @@ public partial class MainForm : Form
         Text = GlobalSettings.appName;
         USBHubHelper.GetUSBComName(this);
         CustmerLoad();
-        this.ConnectBottom.Click += new System.EventHandler(_buttonClickHandler!.ConnectBottom_Click);
-        this.refreshCOMBottom.Click += new System.EventHandler(_buttonClickHandler.refreshCOMBottom_Click);
+        this.ConnectButton.Click += new System.EventHandler(_buttonClickHandler!.ConnectButton_Click);
+        this.refreshCOMButton.Click += new System.EventHandler(_buttonClickHandler.refreshCOMButton_Click);
         this.PasswordButton.Click += new System.EventHandler(_buttonClickHandler.ShowPassword_Click);
         this.deviceComboBox.SelectedIndexChanged += new System.EventHandler(_selectedIndexChangedHandlers!.ComboBox_SelectedIndexChanged);
         this.PasswordTextBox.TextChanged += new System.EventHandler(_textChangedHandlers!.PasswordTextBox_TextChanged);
@@ -99,8 +99,8 @@ public partial class MainForm : Form
         connectDeviceLabel = new System.Windows.Forms.Label();
         comPortLabel = new System.Windows.Forms.Label();
         deviceComboBox = new FormControls.FormComboBox();
-        refreshCOMBottom = new Controls.CustomImageButton();
-        ConnectBottom = new FormControls.FillButton();
+        refreshCOMButton = new Controls.CustomImageButton();
+        ConnectButton = new FormControls.FillButton();
         Line = new System.Windows.Forms.Panel();
         productIdLabel = new System.Windows.Forms.Label();
         displayLabel = new System.Windows.Forms.Label();
@@ -108,7 +108,7 @@ public partial class MainForm : Form
         PasswordLabel = new System.Windows.Forms.Label();
         PasswordTextBox = new FormTextBox();
         PasswordButton = new System.Windows.Forms.PictureBox();
-        errorMessageLebal = new System.Windows.Forms.Label();
+        errorMessageLabel = new System.Windows.Forms.Label();
         connectDeviceLabel.Text = "Connect Device";
         connectDeviceLabel.AutoSize = true;
         connectDeviceLabel.Font = new System.Drawing.Font("Microsoft JhengHei UI", 18F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
@@ -128,23 +128,23 @@ public partial class MainForm : Form
         deviceComboBox.Refresh();
         // Image.FromFile keeps each file locked until the image is disposed. These paths also
         // depend on the working directory.
-        refreshCOMBottom.Image = System.Drawing.Image.FromFile("./images/refresh.png");
-        refreshCOMBottom.BaseImage = System.Drawing.Image.FromFile("./images/refresh.png");
-        refreshCOMBottom.DisableImage = System.Drawing.Image.FromFile("./images/refresh_disable.png");
-        refreshCOMBottom.HoverImage = System.Drawing.Image.FromFile("./images/refresh_hover.png");
-        refreshCOMBottom.Name = "button1";
-        refreshCOMBottom.Size = new System.Drawing.Size(42, 42);
-        refreshCOMBottom.TabIndex = 0;
-        refreshCOMBottom.TabStop = false;
-        refreshCOMBottom.Text = null;
-        ConnectBottom.Font = new System.Drawing.Font("微软雅黑", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
-        ConnectBottom.Name = "ConnectBottom";
-        ConnectBottom.Size = new System.Drawing.Size(113, 40);
-        ConnectBottom.TabIndex = 0;
-        ConnectBottom.Text = "Connect";
+        refreshCOMButton.Image = System.Drawing.Image.FromFile("./images/refresh.png");
+        refreshCOMButton.BaseImage = System.Drawing.Image.FromFile("./images/refresh.png");
+        refreshCOMButton.DisableImage = System.Drawing.Image.FromFile("./images/refresh_disable.png");
+        refreshCOMButton.HoverImage = System.Drawing.Image.FromFile("./images/refresh_hover.png");
+        refreshCOMButton.Name = "button1";
+        refreshCOMButton.Size = new System.Drawing.Size(42, 42);
+        refreshCOMButton.TabIndex = 0;
+        refreshCOMButton.TabStop = false;
+        refreshCOMButton.Text = null;
+        ConnectButton.Font = new System.Drawing.Font("微软雅黑", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
+        ConnectButton.Name = "ConnectBottom";
+        ConnectButton.Size = new System.Drawing.Size(113, 40);
+        ConnectButton.TabIndex = 0;
+        ConnectButton.Text = "Connect";
         // Connect starts disabled. TextChanged enables it once the password has 4 or more
         // characters.
-        ConnectBottom.Enabled = false;
+        ConnectButton.Enabled = false;
         Line.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
         Line.Size = new System.Drawing.Size(340, 1);
         Line.BackColor = System.Drawing.Color.Gray;
@@ -185,11 +185,11 @@ public partial class MainForm : Form
         PasswordButton.Size = new System.Drawing.Size(17, 17);
         PasswordButton.TabIndex = 12;
         PasswordButton.TabStop = false;
-        errorMessageLebal.ForeColor = System.Drawing.Color.Red;
-        errorMessageLebal.Text = "";
-        errorMessageLebal.Size = new System.Drawing.Size(400, 16);
-        errorMessageLebal.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-        errorMessageLebal.Font = new System.Drawing.Font("微软雅黑", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
+        errorMessageLabel.ForeColor = System.Drawing.Color.Red;
+        errorMessageLabel.Text = "";
+        errorMessageLabel.Size = new System.Drawing.Size(400, 16);
+        errorMessageLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+        errorMessageLabel.Font = new System.Drawing.Font("微软雅黑", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
     }
     #endregion
 
@@ -244,11 +244,11 @@ public partial class MainForm : Form
             this.connectDeviceLabel.Location = new System.Drawing.Point(40, 178);
             this.comPortLabel.Location = new System.Drawing.Point(40, 226);
             this.deviceComboBox.Location = new System.Drawing.Point(40, 246);
-            this.refreshCOMBottom.Location = new System.Drawing.Point(336, 246);
+            this.refreshCOMButton.Location = new System.Drawing.Point(336, 246);
             briviLorIndexPanel.Controls.Add(this.connectDeviceLabel);
             briviLorIndexPanel.Controls.Add(this.comPortLabel);
             briviLorIndexPanel.Controls.Add(this.deviceComboBox);
-            briviLorIndexPanel.Controls.Add(this.refreshCOMBottom);
+            briviLorIndexPanel.Controls.Add(this.refreshCOMButton);
         }
         if (LoadCondition == Enum.FormLoadConditionEnum.General)
         {
@@ -258,16 +258,16 @@ public partial class MainForm : Form
             this.connectDeviceLabel.Location = new System.Drawing.Point(40, 87);
             this.comPortLabel.Location = new System.Drawing.Point(40, 135);
             this.deviceComboBox.Location = new System.Drawing.Point(40, 155);
-            this.refreshCOMBottom.Location = new System.Drawing.Point(336, 155);
+            this.refreshCOMButton.Location = new System.Drawing.Point(336, 155);
             this.productIdLabel.Location = new System.Drawing.Point(56, 203);
             this.displayLabel.Location = new System.Drawing.Point(56, 217);
             this.colorLabel.Location = new System.Drawing.Point(56, 231);
             this.Line.Location = new System.Drawing.Point(40, 275);
-            this.ConnectBottom.Location = new System.Drawing.Point(267, 374);
+            this.ConnectButton.Location = new System.Drawing.Point(267, 374);
             briviLorIndexPanel.Controls.Add(this.connectDeviceLabel);
             briviLorIndexPanel.Controls.Add(this.comPortLabel);
             briviLorIndexPanel.Controls.Add(this.deviceComboBox);
-            briviLorIndexPanel.Controls.Add(this.refreshCOMBottom);
+            briviLorIndexPanel.Controls.Add(this.refreshCOMButton);
             briviLorIndexPanel.Controls.Add(this.productIdLabel);
             briviLorIndexPanel.Controls.Add(this.displayLabel);
             briviLorIndexPanel.Controls.Add(this.colorLabel);
@@ -275,12 +275,12 @@ public partial class MainForm : Form
             briviLorIndexPanel.Controls.Add(this.PasswordLabel);
             briviLorIndexPanel.Controls.Add(this.PasswordTextBox);
             briviLorIndexPanel.Controls.Add(this.PasswordButton);
-            briviLorIndexPanel.Controls.Add(this.ConnectBottom);
+            briviLorIndexPanel.Controls.Add(this.ConnectButton);
             // Only short text forces Connect off here. With longer text the button keeps whatever
             // Enabled state it already had.
             if (this.PasswordTextBox.Text.Length < 4)
             {
-                this.ConnectBottom.Enabled = false;
+                this.ConnectButton.Enabled = false;
             }
         }
     }

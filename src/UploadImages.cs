@@ -10,7 +10,7 @@ namespace DORVANIA
         /// <summary>
         /// One picture and its panel-colour variants. orderNo equals its index in imageDataList.
         /// ColorSchemeNo: 1 BW, 2 BW dithered, 3 BWRY, 4 BWRY dithered; the mode numbers pick one of
-        /// the five dithered variants (1 to 5). finnalImage is what is shown and sent.
+        /// the five dithered variants (1 to 5). finalImage is what is shown and sent.
         /// </summary>
         public class ImageData
         {
@@ -26,7 +26,7 @@ namespace DORVANIA
             public int bwModeNo;
             public int bwryModeNo;
             public int ColorSchemeNo;
-            public Bitmap finnalImage;
+            public Bitmap finalImage;
             public int originalwidth;
             public int originalheight;
             public bool solidColor;

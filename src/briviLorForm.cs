@@ -15,7 +15,7 @@ namespace DORVANIA
     {
         private FormHelper _formHelper;
         private briviLorDitheringHelper briviLorDithering = new briviLorDitheringHelper();
-        public string? frimwareFileName { set; get; }
+        public string? firmwareFileName { set; get; }
         public string[]? ImagesFileName { set; get; }
         public MainForm mainForm { set; get; }
         public int intervals { get; set; } = 3600;

@@ -140,7 +140,7 @@ namespace DORVANIA.Controls
 		customDropDown.Renderer = new CustomToolStripRenderer(customDropDown);
 		customDropDown.ItemSelected += new CustomDropControl.ItemSelectedEventHandler(CustomDropDown_ItemSelected);
 		customDropDown.SelectedIndexChanged += new EventHandler(Box_SelectedIndexChanged);
-		customDropDown.Closing += new ToolStripDropDownClosingEventHandler(CusomComboBox_Closing);
+		customDropDown.Closing += new ToolStripDropDownClosingEventHandler(CustomComboBox_Closing);
 		this.customDropDown.Invalidate();
 	}
 
@@ -149,7 +149,7 @@ namespace DORVANIA.Controls
 
 	}
 
-	private void CusomComboBox_Closing(object sender, object selectedItem)
+	private void CustomComboBox_Closing(object sender, object selectedItem)
 	{
 		// Closing fires for every close, including an item pick, so the flag stays in step and the
 		// next click opens the list again.

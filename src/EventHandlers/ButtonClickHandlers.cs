@@ -38,13 +38,13 @@ namespace DORVANIA.EventHandlers
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        internal async void ConnectBottom_Click(object sender, EventArgs e)
+        internal async void ConnectButton_Click(object sender, EventArgs e)
         {
             #region index.html按钮响应事件
             UARTProtocolService UARTProtocolService = new UARTProtocolService();
 
             GlobalSettings.originalErrorMessage = "";
-            _mainForm.errorMessageLebal.Text = "";
+            _mainForm.errorMessageLabel.Text = "";
 
             bool submit = true;
             // Allows zero to four ASCII letters or digits, so an empty password passes this check
@@ -52,7 +52,7 @@ namespace DORVANIA.EventHandlers
             Regex regex = new Regex("^[a-zA-Z0-9]{0,4}$");
             // Disabled while the connect runs so a second click cannot start a parallel connect;
             // it is enabled again at the end on both the success and the failure path.
-            _mainForm.ConnectBottom.Enabled = false;
+            _mainForm.ConnectButton.Enabled = false;
 
             // 检查_briviLorForm是否为null或者已经被释放
             if (_briviLorForm == null || _briviLorForm.IsDisposed)
@@ -86,11 +86,11 @@ namespace DORVANIA.EventHandlers
             }
             else
             {
-                _mainForm.errorMessageLebal.Text = GlobalSettings.originalErrorMessage;
-                _mainForm.errorMessageLebal.Location = new Point(20, _mainForm.PasswordTextBox.Bottom + 4);
+                _mainForm.errorMessageLabel.Text = GlobalSettings.originalErrorMessage;
+                _mainForm.errorMessageLabel.Location = new Point(20, _mainForm.PasswordTextBox.Bottom + 4);
                 // Adding a control that is already in this panel does not add it twice, so
                 // repeated failures leave a single label.
-                _mainForm.briviLorIndexPanel.Controls.Add(_mainForm.errorMessageLebal);
+                _mainForm.briviLorIndexPanel.Controls.Add(_mainForm.errorMessageLabel);
 
                 // A failed login still closes a port that stayed open, so the next attempt starts
                 // from a closed connection.
@@ -100,7 +100,7 @@ namespace DORVANIA.EventHandlers
                 }
             }
 
-            _mainForm.ConnectBottom.Enabled = true;
+            _mainForm.ConnectButton.Enabled = true;
             #endregion
         }
         /// <summary>
@@ -108,7 +108,7 @@ namespace DORVANIA.EventHandlers
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        internal void refreshCOMBottom_Click(object sender, EventArgs e)
+        internal void refreshCOMButton_Click(object sender, EventArgs e)
         {
             #region index.html按钮响应事件
             USBHubHelper usbHubHelper = new USBHubHelper();
@@ -176,7 +176,7 @@ namespace DORVANIA.EventHandlers
             setPanel.Paint -= new PaintEventHandler(onPanelPaint);
             setPanel.Paint += new PaintEventHandler(onPanelPaint);
 
-            Button FirmwareButtom = new Button
+            Button FirmwareButton = new Button
             {
                 FlatStyle = FlatStyle.Flat,
                 Font = new Font("微软雅黑", 12F, FontStyle.Regular, GraphicsUnit.Point),
@@ -190,11 +190,11 @@ namespace DORVANIA.EventHandlers
                 Text = "Firmware Update",
                 TextAlign = ContentAlignment.MiddleLeft
             };
-            FirmwareButtom.FlatAppearance.BorderSize = 0;
-            FirmwareButtom.Click -= new System.EventHandler(FirmwareButtom_Click);
-            FirmwareButtom.Click += new System.EventHandler(FirmwareButtom_Click);
+            FirmwareButton.FlatAppearance.BorderSize = 0;
+            FirmwareButton.Click -= new System.EventHandler(FirmwareButton_Click);
+            FirmwareButton.Click += new System.EventHandler(FirmwareButton_Click);
 
-            Button ChangePasswordButtom = new Button
+            Button ChangePasswordButton = new Button
             {
                 FlatStyle = FlatStyle.Flat,
                 Font = new Font("微软雅黑", 12F, FontStyle.Regular, GraphicsUnit.Point),
@@ -208,17 +208,17 @@ namespace DORVANIA.EventHandlers
                 Text = "Change Password",
                 TextAlign = ContentAlignment.MiddleLeft
             };
-            ChangePasswordButtom.FlatAppearance.BorderSize = 0;
-            ChangePasswordButtom.Click -= new System.EventHandler(ChangePasswordButtom_Click);
-            ChangePasswordButtom.Click += new System.EventHandler(ChangePasswordButtom_Click);
+            ChangePasswordButton.FlatAppearance.BorderSize = 0;
+            ChangePasswordButton.Click -= new System.EventHandler(ChangePasswordButton_Click);
+            ChangePasswordButton.Click += new System.EventHandler(ChangePasswordButton_Click);
 
-            setPanel.Controls.Add(FirmwareButtom);
-            setPanel.Controls.Add(ChangePasswordButtom);
+            setPanel.Controls.Add(FirmwareButton);
+            setPanel.Controls.Add(ChangePasswordButton);
             _briviLorForm.Controls.Add(setPanel);
             setPanel.BringToFront();
             #endregion
         }
-        internal async void ChangePasswordButtom_Click(object sender, EventArgs e)
+        internal async void ChangePasswordButton_Click(object sender, EventArgs e)
         {
             #region brivilor.html按钮响应事件
             FormHelper _formHelper = new FormHelper();
@@ -236,7 +236,7 @@ namespace DORVANIA.EventHandlers
             _childFormHelper.AlertDone();
             #endregion
         }
-        internal async void FirmwareButtom_Click(object sender, EventArgs e)
+        internal async void FirmwareButton_Click(object sender, EventArgs e)
         {
             #region brivilor.html按钮响应事件
             FormHelper _formHelper = new FormHelper();
@@ -256,7 +256,7 @@ namespace DORVANIA.EventHandlers
                 UARTProtocolService UARTProtocolService = new UARTProtocolService();
 
                 bool submit = true;
-                String filePath = _briviLorForm.frimwareFileName;
+                String filePath = _briviLorForm.firmwareFileName;
                 if (!File.Exists(filePath))
                 {
                     await _childFormHelper.Alert(AlertEnum.FirmwareFileIncorrectAlert);
@@ -266,7 +266,7 @@ namespace DORVANIA.EventHandlers
                 byte[] binary = System.IO.File.ReadAllBytes(filePath);
                 // Accepts only a .bin file of at most 2097152 bytes (2 MiB, 2 × 1024 × 1024). The
                 // file is read before its extension is checked.
-                if (Path.GetExtension(_briviLorForm.frimwareFileName).ToLower() != ".bin" || binary.Length > 2097152)
+                if (Path.GetExtension(_briviLorForm.firmwareFileName).ToLower() != ".bin" || binary.Length > 2097152)
                 {
                     await _childFormHelper.Alert(AlertEnum.FirmwareFileIncorrectAlert);
                     return;
@@ -411,7 +411,7 @@ namespace DORVANIA.EventHandlers
                 name = name.Replace(" ", "_");
                 _briviLorForm.ImageNameLabel.Text = name;
 
-                _briviLorForm.PreviewPictureBox.Image = imageDataList[_briviLorForm.pictureBoxIndex].finnalImage;
+                _briviLorForm.PreviewPictureBox.Image = imageDataList[_briviLorForm.pictureBoxIndex].finalImage;
                 _briviLorForm.PreviewPictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
 
                 // Find the associated label and set its fore color
@@ -568,21 +568,21 @@ namespace DORVANIA.EventHandlers
                     var ModePictureBox = _briviLorForm.Controls.Find($"ModePictureBox{modelID}_{strings[1]}", true).FirstOrDefault() as CustomPictureBox;
                     // Mode labels are found by mode number alone, so only one mode panel may exist
                     // at a time or the wrong label can be recoloured.
-                    var ModelLebal = _briviLorForm.Controls.Find($"ModelLebal{modelID}", true).FirstOrDefault() as Label;
+                    var ModelLabel = _briviLorForm.Controls.Find($"ModelLebal{modelID}", true).FirstOrDefault() as Label;
 
                     // Split always returns at least one element, so str1 is never null here.
                     if (str1 != null)
                     {
                         if (str1 == $"ModePictureBox{modelID}")
                         {
-                            ModelLebal.ForeColor = Color.FromArgb(59, 128, 28);
+                            ModelLabel.ForeColor = Color.FromArgb(59, 128, 28);
                             _briviLorForm.PreviewPictureBox.Image = imageDataList[tempOrderNo].bwDitheredImageModeList[i];
-                            imageDataList[tempOrderNo].finnalImage = imageDataList[tempOrderNo].bwDitheredImageModeList[i];
+                            imageDataList[tempOrderNo].finalImage = imageDataList[tempOrderNo].bwDitheredImageModeList[i];
                             imageDataList[tempOrderNo].bwModeNo = modelID;
                         }
                         else
                         {
-                            ModelLebal.ForeColor = Color.FromArgb(133, 133, 133);
+                            ModelLabel.ForeColor = Color.FromArgb(133, 133, 133);
                             ModePictureBox.BorderColor = Color.FromArgb(235, 235, 235);
                             ModePictureBox.HasFocus = false;
                         }
@@ -612,20 +612,20 @@ namespace DORVANIA.EventHandlers
                 {
                     int modelID = i + 1;
                     var ModePictureBox = _briviLorForm.Controls.Find($"ModePictureBox{modelID}_{strings[1]}", true).FirstOrDefault() as CustomPictureBox;
-                    var ModelLebal = _briviLorForm.Controls.Find($"ModelLebal{modelID}", true).FirstOrDefault() as Label;
+                    var ModelLabel = _briviLorForm.Controls.Find($"ModelLebal{modelID}", true).FirstOrDefault() as Label;
 
                     if (str1 != null)
                     {
                         if (str1 == $"ModePictureBox{modelID}")
                         {
-                            ModelLebal.ForeColor = Color.FromArgb(59, 128, 28);
+                            ModelLabel.ForeColor = Color.FromArgb(59, 128, 28);
                             _briviLorForm.PreviewPictureBox.Image = imageDataList[tempOrderNo].bwryDitheredImageModeList[i];
-                            imageDataList[tempOrderNo].finnalImage = imageDataList[tempOrderNo].bwryDitheredImageModeList[i];
+                            imageDataList[tempOrderNo].finalImage = imageDataList[tempOrderNo].bwryDitheredImageModeList[i];
                             imageDataList[tempOrderNo].bwryModeNo = modelID;
                         }
                         else
                         {
-                            ModelLebal.ForeColor = Color.FromArgb(133, 133, 133);
+                            ModelLabel.ForeColor = Color.FromArgb(133, 133, 133);
                             ModePictureBox.BorderColor = Color.FromArgb(235, 235, 235);
                             ModePictureBox.HasFocus = false;
                         }
@@ -794,7 +794,7 @@ namespace DORVANIA.EventHandlers
             {
                 case 1: // BW
                     _briviLorForm.PreviewPictureBox.Image = imageDataList[orderNo].bwImage;
-                    imageDataList[orderNo].finnalImage = imageDataList[orderNo].bwImage;
+                    imageDataList[orderNo].finalImage = imageDataList[orderNo].bwImage;
                     _briviLorForm.BWPictureBox.HasFocus = true;
                     _briviLorForm.BWRYPictureBox.ClearSelection();
                     _briviLorForm.BWDPictureBox.ClearSelection();
@@ -802,7 +802,7 @@ namespace DORVANIA.EventHandlers
                     break;
                 case 3: // BWRY
                     _briviLorForm.PreviewPictureBox.Image = imageDataList[orderNo].bwryImage;
-                    imageDataList[orderNo].finnalImage = imageDataList[orderNo].bwryImage;
+                    imageDataList[orderNo].finalImage = imageDataList[orderNo].bwryImage;
                     _briviLorForm.BWRYPictureBox.HasFocus = true;
                     _briviLorForm.BWPictureBox.ClearSelection();
                     _briviLorForm.BWDPictureBox.ClearSelection();
@@ -813,7 +813,7 @@ namespace DORVANIA.EventHandlers
                     modePanelWidth = _formHelper.FindPanelByName(_briviLorForm, "ModePanel").Width;
                     // bwModeNo must be 1 to WBModelCount here, or the index goes out of range.
                     _briviLorForm.PreviewPictureBox.Image = imageDataList[orderNo].bwDitheredImageModeList[imageDataList[orderNo].bwModeNo - 1];
-                    imageDataList[orderNo].finnalImage = imageDataList[orderNo].bwDitheredImageModeList[imageDataList[orderNo].bwModeNo - 1];
+                    imageDataList[orderNo].finalImage = imageDataList[orderNo].bwDitheredImageModeList[imageDataList[orderNo].bwModeNo - 1];
                     _briviLorForm.BWDPictureBox.HasFocus = true;
                     _briviLorForm.BWRYPictureBox.ClearSelection();
                     _briviLorForm.BWPictureBox.ClearSelection();
@@ -823,7 +823,7 @@ namespace DORVANIA.EventHandlers
                     CreateDitherMode(orderNo, true, imageDataList[orderNo].bwryDitheredImageModeList, WBRYModelCount);
                     modePanelWidth = _formHelper.FindPanelByName(_briviLorForm, "ModePanel").Width;
                     _briviLorForm.PreviewPictureBox.Image = imageDataList[orderNo].bwryDitheredImageModeList[imageDataList[orderNo].bwryModeNo - 1];
-                    imageDataList[orderNo].finnalImage = imageDataList[orderNo].bwryDitheredImageModeList[imageDataList[orderNo].bwryModeNo - 1];
+                    imageDataList[orderNo].finalImage = imageDataList[orderNo].bwryDitheredImageModeList[imageDataList[orderNo].bwryModeNo - 1];
                     _briviLorForm.BWRYDPictureBox.HasFocus = true;
                     _briviLorForm.BWRYPictureBox.ClearSelection();
                     _briviLorForm.BWPictureBox.ClearSelection();

@@ -38,11 +38,11 @@ namespace DORVANIA.EventHandlers
         {
             if (_formInstance.PasswordTextBox.Text.Length >= 4)
             {
-                _formInstance.ConnectBottom.Enabled = true;
+                _formInstance.ConnectButton.Enabled = true;
             }
             else
             {
-                _formInstance.ConnectBottom.Enabled = false;
+                _formInstance.ConnectButton.Enabled = false;
             }
             // BackSpace KeyNum = 8
             if ((e.KeyChar < 48 || e.KeyChar > 57) && e.KeyChar != 8)
@@ -61,12 +61,12 @@ namespace DORVANIA.EventHandlers
             int password;
             if (_formInstance.PasswordTextBox.Text.Length < 4)
             {
-                _formInstance.errorMessageLebal.Text = "※Password error";
+                _formInstance.errorMessageLabel.Text = "※Password error";
                 result = false;
             }
             else if (!int.TryParse(_formInstance.PasswordTextBox.Text, out password))
             {
-                _formInstance.errorMessageLebal.Text = "※Password error";
+                _formInstance.errorMessageLabel.Text = "※Password error";
                 result = false;
             }
             else

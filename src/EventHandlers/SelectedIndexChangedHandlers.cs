@@ -23,7 +23,7 @@ namespace DORVANIA.EventHandlers
             // id: TELDATRA and "9".
             if (GetData)
             {
-                // Uses the same id-to-picture table as ConnectBottom_Click. Ids 1 and 3 share a
+                // Uses the same id-to-picture table as ConnectButton_Click. Ids 1 and 3 share a
                 // picture, as do 2 and 4, 5 and 6, and 7 and 8.
                 switch (dataSelectHandlers.ProductIdItem((string)_formInstance.deviceComboBox.SelectedItem!))
                 {

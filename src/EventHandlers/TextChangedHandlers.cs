@@ -19,11 +19,11 @@ namespace DORVANIA.EventHandlers
         {
             if (_formInstance.PasswordTextBox.Text.Length >= 4)
             {
-                _formInstance.ConnectBottom.Enabled = true;
+                _formInstance.ConnectButton.Enabled = true;
             }
             else
             {
-                _formInstance.ConnectBottom.Enabled = false;
+                _formInstance.ConnectButton.Enabled = false;
             }
         }
     }

@@ -234,7 +234,7 @@ namespace DORVANIA.Helpers
                 CustomPictureBox PB = new CustomPictureBox
                 {
                     Name = $"{"pictureBoxImageData"}{UploadImages.imageDataList[i].orderNo.ToString()}",
-                    Image = _imageHelper.CropImage(UploadImages.imageDataList[i].finnalImage, 90, 54),
+                    Image = _imageHelper.CropImage(UploadImages.imageDataList[i].finalImage, 90, 54),
                     Size = new Size(90, 54),
                     BorderColor = Color.FromArgb(235, 235, 235),
                     FocusColor = Color.FromArgb(59, 128, 28),
@@ -326,7 +326,7 @@ namespace DORVANIA.Helpers
                 CustomPictureBox PB = new CustomPictureBox
                 {
                     Name = $"{"pictureBoxImageData"}{UploadImages.imageDataList[i].orderNo.ToString()}",
-                    Image = _imageHelper.CropImage(UploadImages.imageDataList[i].finnalImage, 90, 54),
+                    Image = _imageHelper.CropImage(UploadImages.imageDataList[i].finalImage, 90, 54),
                     Size = new Size(90, 54),
                     BorderColor = Color.FromArgb(235, 235, 235),
                     FocusColor = Color.FromArgb(59, 128, 28),
@@ -376,7 +376,7 @@ namespace DORVANIA.Helpers
             _briviLorForm.imagesCountLabel.Invalidate();
 
             //選取的影像為第一張，且預設為一般影像模式
-            _briviLorForm.PreviewPictureBox.Image = UploadImages.imageDataList[0].finnalImage;
+            _briviLorForm.PreviewPictureBox.Image = UploadImages.imageDataList[0].finalImage;
             _briviLorForm.PreviewPictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
 
             //影像為非純色時，預覽圖與模式圖都要做更換
@@ -527,7 +527,7 @@ namespace DORVANIA.Helpers
                         imageData.bwDitheredImageModeList.Clear();
                         imageData.bwDitheredImageModeList = null;
                     }
-                    imageData.finnalImage = null;
+                    imageData.finalImage = null;
                 }
             }
             // Filtering builds a new list instead of removing entries in place.

@@ -124,12 +124,12 @@ namespace DORVANIA.Helpers
                 if (imageData.solidColor)
                 {
                     imageData.ColorSchemeNo = 3;
-                    imageData.finnalImage = imageData.bwryImage;
+                    imageData.finalImage = imageData.bwryImage;
                 }
                 else
                 {
                     imageData.ColorSchemeNo = 4;
-                    imageData.finnalImage = imageData.bwryDitheredImageModeList[imageData.bwryModeNo - 1];
+                    imageData.finalImage = imageData.bwryDitheredImageModeList[imageData.bwryModeNo - 1];
                 }
                 UploadImages.imageDataList.Add(imageData);
             }

@@ -23,9 +23,9 @@ namespace DORVANIA.Services
             int imageCount = UploadImages.imageDataList.Count();
 
             // Config
-            (bool, object) conigResponse = await Task.Run(() => SendConfigAsync(ConfigPictureJsonString(imageCount, intervals), 15));
-            submit = conigResponse.Item1;
-            object jsonObject = conigResponse.Item2;
+            (bool, object) configResponse = await Task.Run(() => SendConfigAsync(ConfigPictureJsonString(imageCount, intervals), 15));
+            submit = configResponse.Item1;
+            object jsonObject = configResponse.Item2;
 
             if (submit)
             {
@@ -38,10 +38,10 @@ namespace DORVANIA.Services
                     switch (DeviceInfo.ColorType)
                     {
                         case "BWRY":
-                            binaryImage = imageHelper.ConvertBmpToBin(UploadImages.imageDataList[imageIndex].finnalImage);
+                            binaryImage = imageHelper.ConvertBmpToBin(UploadImages.imageDataList[imageIndex].finalImage);
                             break;
                         case "BWR":
-                            binaryImage = imageHelper.ProcessImage(UploadImages.imageDataList[imageIndex].finnalImage);
+                            binaryImage = imageHelper.ProcessImage(UploadImages.imageDataList[imageIndex].finalImage);
                             break;
                     }
 
@@ -66,9 +66,9 @@ namespace DORVANIA.Services
 
             // Config
             string jsonString = JsonSerializer.Serialize(new { command = "config_preview" });
-            (bool, object) conigResponse = await Task.Run(() => SendConfigAsync(jsonString, 15));
-            submit = conigResponse.Item1;
-            object jsonObject = conigResponse.Item2;
+            (bool, object) configResponse = await Task.Run(() => SendConfigAsync(jsonString, 15));
+            submit = configResponse.Item1;
+            object jsonObject = configResponse.Item2;
 
             byte[]? binaryImage = null;
 
@@ -78,10 +78,10 @@ namespace DORVANIA.Services
                 switch (DeviceInfo.ColorType)
                 {
                     case "BWRY":
-                        binaryImage = imageHelper.ConvertBmpToBin(UploadImages.imageDataList[pictureBoxIndex].finnalImage);
+                        binaryImage = imageHelper.ConvertBmpToBin(UploadImages.imageDataList[pictureBoxIndex].finalImage);
                         break;
                     case "BWR":
-                        binaryImage = imageHelper.ProcessImage(UploadImages.imageDataList[pictureBoxIndex].finnalImage);
+                        binaryImage = imageHelper.ProcessImage(UploadImages.imageDataList[pictureBoxIndex].finalImage);
                         break;
                 }
 
@@ -103,9 +103,9 @@ namespace DORVANIA.Services
 
             // Config
             string jsonString = JsonSerializer.Serialize(new { command = "config_firmware", size = firmwareSize });
-            (bool, object) conigResponse = await Task.Run(() => SendConfigAsync(jsonString, 15));
-            (bool, object) conigResponse2 = conigResponse;
-            submit = conigResponse2.Item1;
+            (bool, object) configResponse = await Task.Run(() => SendConfigAsync(jsonString, 15));
+            (bool, object) configResponse2 = configResponse;
+            submit = configResponse2.Item1;
 
             if (submit)
             {
@@ -125,10 +125,10 @@ namespace DORVANIA.Services
             bool submit = true;
             // Config
             string jsonString = JsonSerializer.Serialize(new { command = "connection", password = password });
-            (bool, object) conigResponse = await Task.Run(() => SendConfigAsync(jsonString, 15));
+            (bool, object) configResponse = await Task.Run(() => SendConfigAsync(jsonString, 15));
 
-            submit = conigResponse.Item1;
-            object jsonObject = conigResponse.Item2;
+            submit = configResponse.Item1;
+            object jsonObject = configResponse.Item2;
 
             if (submit)
             {

@@ -71,7 +71,7 @@ namespace DORVANIA.Tests
             form.PrintButton.PerformClick();
 
             Ui.Pump(() => form.doneForm != null && form.doneForm.Visible);
-            Bitmap selected = UploadImages.imageDataList[1].finnalImage;
+            Bitmap selected = UploadImages.imageDataList[1].finalImage;
             byte[] expected = bwr ? new ImageHelper().ProcessImage(selected) : new ImageHelper().ConvertBmpToBin(selected);
             Assert.Equal(expected, File.ReadAllBytes(DeviceFile(port, "preview.bin")));
         }
@@ -90,7 +90,7 @@ namespace DORVANIA.Tests
             Assert.Equal(new[] { "picture_1.bin", "picture_2.bin" }, DeviceFiles("picture_*.bin").Select(Path.GetFileName).OrderBy(n => n));
             for (int i = 0; i < 2; i++)
             {
-                Assert.Equal(helper.ConvertBmpToBin(UploadImages.imageDataList[i].finnalImage), File.ReadAllBytes(DeviceFile("COM3", $"picture_{i + 1}.bin")));
+                Assert.Equal(helper.ConvertBmpToBin(UploadImages.imageDataList[i].finalImage), File.ReadAllBytes(DeviceFile("COM3", $"picture_{i + 1}.bin")));
             }
         }
 
@@ -239,7 +239,7 @@ namespace DORVANIA.Tests
             }
             main.deviceComboBox.SelectedItem = port;
             main.PasswordTextBox.Text = typed;
-            main.ConnectBottom.PerformClick();
+            main.ConnectButton.PerformClick();
             Ui.Pump(() => (form = Application.OpenForms.OfType<briviLorForm>().FirstOrDefault(f => f.Visible && !f.IsDisposed)) != null && !main.Visible);
             Ui.Pump(() => form.BWRYDPictureBox != null);
         }

@@ -26,20 +26,20 @@ namespace DORVANIA.Tests
             try
             {
                 Ui.Unplug(true);
-                form.refreshCOMBottom.PerformClick();
+                form.refreshCOMButton.PerformClick();
 
                 Assert.Equal(FormLoadConditionEnum.Index, form.LoadCondition);
                 Assert.Empty(form.deviceComboBox.Items);
                 Assert.Contains(form.briviLorIndexPanel.Controls.OfType<Label>(), l => l.Text == "No device found");
-                Assert.DoesNotContain(form.ConnectBottom, form.briviLorIndexPanel.Controls.Cast<Control>());
+                Assert.DoesNotContain(form.ConnectButton, form.briviLorIndexPanel.Controls.Cast<Control>());
 
                 Ui.Unplug(false);
-                form.refreshCOMBottom.PerformClick();
+                form.refreshCOMButton.PerformClick();
 
                 Assert.Equal(FormLoadConditionEnum.General, form.LoadCondition);
                 Assert.Equal(new[] { "COM3", "COM4" }, form.deviceComboBox.Items.Cast<string>());
                 Assert.DoesNotContain(form.briviLorIndexPanel.Controls.OfType<Label>(), l => l.Text == "No device found");
-                Assert.Contains(form.ConnectBottom, form.briviLorIndexPanel.Controls.Cast<Control>());
+                Assert.Contains(form.ConnectButton, form.briviLorIndexPanel.Controls.Cast<Control>());
             }
             finally
             {
@@ -79,11 +79,11 @@ namespace DORVANIA.Tests
             }
 
             form.PasswordTextBox.Text = "123";
-            Assert.False(form.ConnectBottom.Enabled);
+            Assert.False(form.ConnectButton.Enabled);
             form.PasswordTextBox.Text = "1234";
-            Assert.True(form.ConnectBottom.Enabled);
+            Assert.True(form.ConnectButton.Enabled);
             form.PasswordTextBox.Text = "12";
-            Assert.False(form.ConnectBottom.Enabled);
+            Assert.False(form.ConnectButton.Enabled);
             form.PasswordTextBox.TextContent = "4321";
             form.PasswordTextBox.SelectionStart = 2;
             Assert.Equal(("4321", 2), (form.PasswordTextBox.Text, form.PasswordTextBox.Controls.OfType<TextBox>().Single().SelectionStart));
@@ -107,21 +107,21 @@ namespace DORVANIA.Tests
             try
             {
                 form.PasswordTextBox.Text = "9999";
-                form.ConnectBottom.PerformClick();
-                Ui.Pump(() => form.errorMessageLebal.Text != "");
+                form.ConnectButton.PerformClick();
+                Ui.Pump(() => form.errorMessageLabel.Text != "");
 
-                Assert.Equal("Password incorrect", form.errorMessageLebal.Text);
-                Assert.Contains(form.errorMessageLebal, form.briviLorIndexPanel.Controls.Cast<Control>());
+                Assert.Equal("Password incorrect", form.errorMessageLabel.Text);
+                Assert.Contains(form.errorMessageLabel, form.briviLorIndexPanel.Controls.Cast<Control>());
                 Assert.True(form.Visible);
                 Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is briviLorForm && f.Visible);
 
-                Ui.Pump(() => form.ConnectBottom.Enabled);
+                Ui.Pump(() => form.ConnectButton.Enabled);
                 form.PasswordTextBox.Text = "1234";
-                form.ConnectBottom.PerformClick();
+                form.ConnectButton.PerformClick();
                 Ui.Pump(() => (picture = Application.OpenForms.OfType<briviLorForm>().FirstOrDefault(f => f.Visible)) != null && !form.Visible);
 
                 Assert.Equal("Peach-E73", picture.DeviceNameLabel.Text);
-                Assert.Equal("", form.errorMessageLebal.Text);
+                Assert.Equal("", form.errorMessageLabel.Text);
             }
             finally
             {

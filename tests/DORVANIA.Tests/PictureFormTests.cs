@@ -83,8 +83,8 @@ namespace DORVANIA.Tests
             Ui.Pump(() => Thumbnail(0) != null && !form.maskPanel.Visible);
             UploadImages.ImageData picture = Assert.Single(UploadImages.imageDataList);
             Assert.False(picture.solidColor);
-            Assert.Equal(new Size(800, 480), picture.finnalImage.Size);
-            Assert.Same(picture.finnalImage, form.PreviewPictureBox.Image);
+            Assert.Equal(new Size(800, 480), picture.finalImage.Size);
+            Assert.Same(picture.finalImage, form.PreviewPictureBox.Image);
             Assert.Equal("photo.png", form.ImageNameLabel.Text);
             Assert.True(form.TransferButton.Enabled);
         }
@@ -113,7 +113,7 @@ namespace DORVANIA.Tests
 
             Assert.Equal("second_pic.png", form.ImageNameLabel.Text);
             Assert.Equal("Original Size: 80*48", form.OriginalSizeLabel.Text);
-            Assert.Same(UploadImages.imageDataList[1].finnalImage, form.PreviewPictureBox.Image);
+            Assert.Same(UploadImages.imageDataList[1].finalImage, form.PreviewPictureBox.Image);
         }
 
         [Fact]
@@ -128,12 +128,12 @@ namespace DORVANIA.Tests
 
             ((CustomPictureBox)form.Controls.Find("ModePictureBox3_0", true).Single()).PerformClick();
             Assert.Equal(3, picture.bwModeNo);
-            Assert.Same(picture.bwDitheredImageModeList[2], picture.finnalImage);
-            Assert.Same(picture.finnalImage, form.PreviewPictureBox.Image);
+            Assert.Same(picture.bwDitheredImageModeList[2], picture.finalImage);
+            Assert.Same(picture.finalImage, form.PreviewPictureBox.Image);
 
             form.BWRYPictureBox.PerformClick();
             Assert.Equal(3, picture.ColorSchemeNo);
-            Assert.Same(picture.bwryImage, picture.finnalImage);
+            Assert.Same(picture.bwryImage, picture.finalImage);
             Assert.Null(ModePanel());
         }
 

@@ -1,7 +1,7 @@
 namespace DORVANIA.Forms.Alert
 {
     /// <summary>
-    /// Notice from FirmwareButtom_Click when the firmware file is missing, not a .bin or larger
+    /// Notice from FirmwareButton_Click when the firmware file is missing, not a .bin or larger
     /// than 2 MB.
     /// </summary>
     public class FirmwareFileIncorrectAlert : AlertForm

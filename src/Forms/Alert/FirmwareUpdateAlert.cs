@@ -1,7 +1,7 @@
 namespace DORVANIA.Forms.Alert
 {
     /// <summary>
-    /// Asked by FirmwareButtom_Click after the file was picked: true starts the update.
+    /// Asked by FirmwareButton_Click after the file was picked: true starts the update.
     /// </summary>
     public class FirmwareUpdateAlert : AlertForm
     {

@@ -219,8 +219,8 @@ namespace DORVANIA.Forms.Alert
 
                 // Each rebuild creates new buttons, so handlers are attached to the new buttons
                 // every time.
-                downButton.Click += DownBotton_Click;
-                upButton.Click += UpBotton_Click;
+                downButton.Click += DownButton_Click;
+                upButton.Click += UpButton_Click;
 
                 newOrderPanel.Controls.Add(noLabel);
                 newOrderPanel.Controls.Add(orderFileNameLabel);
@@ -239,7 +239,7 @@ namespace DORVANIA.Forms.Alert
             return textSize.Width > label.Width;
         }
         internal int verticalScrollPosition = 0;
-        private void UpBotton_Click(object sender, EventArgs e)
+        private void UpButton_Click(object sender, EventArgs e)
         {
             CustomImageButton clickedButton = (CustomImageButton)sender;
             Panel parentPanel = (Panel)clickedButton.Parent;
@@ -276,7 +276,7 @@ namespace DORVANIA.Forms.Alert
             briviLorIndexLoad();
             orderImagePanel.VerticalScroll.Value = verticalScrollPosition;
         }
-        private void DownBotton_Click(object sender, EventArgs e)
+        private void DownButton_Click(object sender, EventArgs e)
         {
 
             CustomImageButton clickedButton = (CustomImageButton)sender;
@@ -299,7 +299,7 @@ namespace DORVANIA.Forms.Alert
                 // The last row has its down button disabled, so indexNo + 1 stays within the list.
                 tempImageDatas[indexNo] = tempImageDatas[indexNo + 1];
                 tempImageDatas[indexNo + 1] = temp;
-                // As in UpBotton_Click, the orderNo values are swapped back so each orderNo again
+                // As in UpButton_Click, the orderNo values are swapped back so each orderNo again
                 // matches its list position.
                 var old = tempImageDatas[indexNo].orderNo;
                 tempImageDatas[indexNo].orderNo = tempImageDatas[indexNo + 1].orderNo;
@@ -330,7 +330,7 @@ namespace DORVANIA.Forms.Alert
             // Closing drops the edited order by reloading from the shared list, which was left
             // unchanged because the constructor made a deep copy. The copy's own bitmaps go with it.
             foreach (UploadImages.ImageData copy in tempImageDatas)
-                foreach (Bitmap bitmap in new[] { copy.originalImage, copy.bwryImage, copy.bwImage, copy.bwryDitheringImage, copy.bwDitheringImage, copy.finnalImage })
+                foreach (Bitmap bitmap in new[] { copy.originalImage, copy.bwryImage, copy.bwImage, copy.bwryDitheringImage, copy.bwDitheringImage, copy.finalImage })
                     bitmap?.Dispose();
             tempImageDatas = UploadImages.imageDataList.ToList();
             briviLorIndexLoad();
@@ -364,7 +364,7 @@ namespace DORVANIA.Forms.Alert
                     bwDitheringImage = item.bwDitheringImage?.Clone() as Bitmap,
                     bwDitheredImageModeList = item.bwDitheredImageModeList,
                     bwModeNo = item.bwModeNo,
-                    finnalImage = item.finnalImage?.Clone() as Bitmap,
+                    finalImage = item.finalImage?.Clone() as Bitmap,
                     originalwidth = item.originalwidth,
                     originalheight = item.originalheight,
                     solidColor = item.solidColor

@@ -1,8 +1,8 @@
 namespace DORVANIA.Forms.Alert
 {
     /// <summary>
-    /// First step of FirmwareButtom_Click: Browse picks the firmware file into
-    /// briviLorForm.frimwareFileName, Next answers true when a file was picked here.
+    /// First step of FirmwareButton_Click: Browse picks the firmware file into
+    /// briviLorForm.firmwareFileName, Next answers true when a file was picked here.
     /// </summary>
     public class UploadFirmwareAlert : AlertForm
     {
@@ -25,7 +25,7 @@ namespace DORVANIA.Forms.Alert
             openFileDialog.Filter = "Firmware (*.bin)|*.bin|All Files (*.*)|*.*";
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                briviLorForm.frimwareFileName = openFileDialog.FileName;
+                briviLorForm.firmwareFileName = openFileDialog.FileName;
                 filePicked = true;
                 MessageLabel.Text = Path.GetFileName(openFileDialog.FileName);
             }
