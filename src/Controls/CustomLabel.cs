@@ -29,18 +29,18 @@ namespace DORVANIA.Controls
                     string substr = this.Text.Substring(start, i - start);
                     SizeF size = g.MeasureString(substr, this.Font);
 
-                    bool flag = false;
+                    bool nextCharOverflows = false;
 
                     if (i < this.Text.Length)
                     {
                         String s = substr + this.Text[i].ToString();
-                        SizeF size1 = g.MeasureString(s, this.Font);
+                        SizeF nextSize = g.MeasureString(s, this.Font);
 
-                        if (size1.Width > this.Width)
-                            flag = true;
+                        if (nextSize.Width > this.Width)
+                            nextCharOverflows = true;
                     }
 
-                    if (size.Width > this.Width | flag)
+                    if (size.Width > this.Width | nextCharOverflows)
                     {
 
                         if (line == MaxLines)

@@ -556,24 +556,24 @@ namespace DORVANIA.EventHandlers
             {
                 // Mode tile names have the form "ModePictureBox{mode}_{picture index}". For
                 // "ModePictureBox3_2", mode 3 of picture 2 is selected.
-                string[] strings = TempPictureBox.Name.Split('_');
-                string str1 = strings[0];
-                int tempOrderNo = Convert.ToInt32(strings[1]);
+                string[] nameParts = TempPictureBox.Name.Split('_');
+                string modeName = nameParts[0];
+                int tempOrderNo = Convert.ToInt32(nameParts[1]);
 
                 // Mode numbers start at 1 and index i starts at 0, so mode n uses
                 // bwDitheredImageModeList[n - 1]. The list needs at least WBModelCount entries.
                 for (int i = 0; i < WBModelCount; i++)
                 {
                     int modelID = i + 1;
-                    var ModePictureBox = _briviLorForm.Controls.Find($"ModePictureBox{modelID}_{strings[1]}", true).FirstOrDefault() as CustomPictureBox;
+                    var ModePictureBox = _briviLorForm.Controls.Find($"ModePictureBox{modelID}_{nameParts[1]}", true).FirstOrDefault() as CustomPictureBox;
                     // Mode labels are found by mode number alone, so only one mode panel may exist
                     // at a time or the wrong label can be recoloured.
                     var ModelLabel = _briviLorForm.Controls.Find($"ModelLebal{modelID}", true).FirstOrDefault() as Label;
 
-                    // Split always returns at least one element, so str1 is never null here.
-                    if (str1 != null)
+                    // Split always returns at least one element, so modeName is never null here.
+                    if (modeName != null)
                     {
-                        if (str1 == $"ModePictureBox{modelID}")
+                        if (modeName == $"ModePictureBox{modelID}")
                         {
                             ModelLabel.ForeColor = Color.FromArgb(59, 128, 28);
                             _briviLorForm.PreviewPictureBox.Image = imageDataList[tempOrderNo].bwDitheredImageModeList[i];
@@ -602,21 +602,21 @@ namespace DORVANIA.EventHandlers
             CustomPictureBox TempPictureBox = sender as CustomPictureBox;
             if (TempPictureBox != null)
             {
-                string[] strings = TempPictureBox.Name.Split('_');
-                string str1 = strings[0];
-                int tempOrderNo = Convert.ToInt32(strings[1]);
+                string[] nameParts = TempPictureBox.Name.Split('_');
+                string modeName = nameParts[0];
+                int tempOrderNo = Convert.ToInt32(nameParts[1]);
 
                 // Same as the BW handler but for the BWRY list and bwryModeNo. The list needs at
                 // least WBRYModelCount entries.
                 for (int i = 0; i < WBRYModelCount; i++)
                 {
                     int modelID = i + 1;
-                    var ModePictureBox = _briviLorForm.Controls.Find($"ModePictureBox{modelID}_{strings[1]}", true).FirstOrDefault() as CustomPictureBox;
+                    var ModePictureBox = _briviLorForm.Controls.Find($"ModePictureBox{modelID}_{nameParts[1]}", true).FirstOrDefault() as CustomPictureBox;
                     var ModelLabel = _briviLorForm.Controls.Find($"ModelLebal{modelID}", true).FirstOrDefault() as Label;
 
-                    if (str1 != null)
+                    if (modeName != null)
                     {
-                        if (str1 == $"ModePictureBox{modelID}")
+                        if (modeName == $"ModePictureBox{modelID}")
                         {
                             ModelLabel.ForeColor = Color.FromArgb(59, 128, 28);
                             _briviLorForm.PreviewPictureBox.Image = imageDataList[tempOrderNo].bwryDitheredImageModeList[i];
@@ -903,9 +903,9 @@ namespace DORVANIA.EventHandlers
 
             // Clicks the tile of the stored mode so the preview and label colours show it. A
             // stored mode number with no tile gives null here.
-            string str1 = isBWRY ? $"ModePictureBox{imageDataList[tempOrderNo].bwryModeNo}_{tempOrderNo}" : $"ModePictureBox{imageDataList[tempOrderNo].bwModeNo}_{tempOrderNo}";
-            CustomPictureBox Modemodel = _briviLorForm.Controls.Find(str1, true).FirstOrDefault() as CustomPictureBox;
-            _formHelper.TriggerClickEvent(Modemodel);
+            string modeTileName = isBWRY ? $"ModePictureBox{imageDataList[tempOrderNo].bwryModeNo}_{tempOrderNo}" : $"ModePictureBox{imageDataList[tempOrderNo].bwModeNo}_{tempOrderNo}";
+            CustomPictureBox modeTile = _briviLorForm.Controls.Find(modeTileName, true).FirstOrDefault() as CustomPictureBox;
+            _formHelper.TriggerClickEvent(modeTile);
             #endregion
         }
         // 初始化象限样式的PictureBox

@@ -18,10 +18,10 @@ namespace DORVANIA.EventHandlers
         internal void ComboBox_SelectedIndexChanged(object? sender, EventArgs e)
         {
             DataSelectHandlers dataSelectHandlers = new();
-            var GetData = dataSelectHandlers.ComboBoxDataList((string)_formInstance.deviceComboBox.SelectedItem!);
+            var portListed = dataSelectHandlers.ComboBoxDataList((string)_formInstance.deviceComboBox.SelectedItem!);
             // When ComboBoxDataList returns false, the form shows the same fallback as an unknown
             // id: TELDATRA and "9".
-            if (GetData)
+            if (portListed)
             {
                 // Uses the same id-to-picture table as ConnectButton_Click. Ids 1 and 3 share a
                 // picture, as do 2 and 4, 5 and 6, and 7 and 8.

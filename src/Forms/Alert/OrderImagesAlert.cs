@@ -31,7 +31,7 @@ namespace DORVANIA.Forms.Alert
 
         private void OrderImageForm_Load(object sender, EventArgs e)
         {
-            briviLorIndexLoad();
+            OrderImagePanelLoad();
             // The button handlers are attached once, on Load. Attaching them again would run Save
             // or Close twice per click.
             CloseButton.Click += CloseButton_Click;
@@ -135,7 +135,7 @@ namespace DORVANIA.Forms.Alert
             this.PerformLayout();
 
         }
-        private void briviLorIndexLoad()
+        private void OrderImagePanelLoad()
         {
             // Old rows are removed first so a rebuild after a swap does not stack a new set of
             // rows on top of the old ones.
@@ -273,7 +273,7 @@ namespace DORVANIA.Forms.Alert
             // The rows are rebuilt from the reordered list, which clears the panel and resets its
             // scroll. The position saved before the swap is restored next so the view does not
             // jump to the top.
-            briviLorIndexLoad();
+            OrderImagePanelLoad();
             orderImagePanel.VerticalScroll.Value = verticalScrollPosition;
         }
         private void DownButton_Click(object sender, EventArgs e)
@@ -306,7 +306,7 @@ namespace DORVANIA.Forms.Alert
                 tempImageDatas[indexNo + 1].orderNo = old;
             }
             // The panel is rebuilt and scrolled back to the position saved before the swap.
-            briviLorIndexLoad();
+            OrderImagePanelLoad();
             orderImagePanel.VerticalScroll.Value = verticalScrollPosition;
         }
         private void SaveButton_Click(object sender, EventArgs e)
@@ -333,7 +333,7 @@ namespace DORVANIA.Forms.Alert
                 foreach (Bitmap bitmap in new[] { copy.originalImage, copy.bwryImage, copy.bwImage, copy.bwryDitheringImage, copy.bwDitheringImage, copy.finalImage })
                     bitmap?.Dispose();
             tempImageDatas = UploadImages.imageDataList.ToList();
-            briviLorIndexLoad();
+            OrderImagePanelLoad();
             Result = false;
             childFormHelper.HideMask();
             OnButtonClicked();
