@@ -426,13 +426,10 @@ namespace DORVANIA.EventHandlers
                 if (!imageDataList[_briviLorForm.pictureBoxIndex].solidColor)
                 {
                     // Set the BWRYPictureBox name and image.
-                    CustomPictureBox bWRYPictureBox, bWRYDPictureBox;
-                    bWRYPictureBox = _briviLorForm.BWRYPictureBox;
-                    bWRYDPictureBox = _briviLorForm.BWRYDPictureBox;
 
                     // The four scheme tiles take the clicked thumbnail's name, so they carry the
                     // same index into imageDataList.
-                    _briviLorForm.BWPictureBox.Name = _briviLorForm.BWDPictureBox.Name = bWRYDPictureBox.Name = bWRYPictureBox.Name = clickedPictureBox.Name;
+                    _briviLorForm.BWPictureBox.Name = _briviLorForm.BWDPictureBox.Name = _briviLorForm.BWRYDPictureBox.Name = _briviLorForm.BWRYPictureBox.Name = clickedPictureBox.Name;
 
                     _briviLorForm.BWRYPictureBox.Image = _imageHelper.CropImage(imageDataList[_briviLorForm.pictureBoxIndex].bwryImage, 90, 54);
                     // FirstOrDefault gives null when the dithered list is empty, and that null

@@ -382,10 +382,8 @@ namespace DORVANIA.Helpers
             //影像為非純色時，預覽圖與模式圖都要做更換
             if (!UploadImages.imageDataList[0].solidColor)
             {
-                CustomPictureBox PictureBoxBWRY = _briviLorForm.BWRYPictureBox;
-                CustomPictureBox PictureBoxBWRYD = _briviLorForm.BWRYDPictureBox;
                 // All four mode boxes are named "0", the index of the image they now show.
-                string name = PictureBoxBWRY.Name = PictureBoxBWRYD.Name = _briviLorForm.BWPictureBox.Name = _briviLorForm.BWDPictureBox.Name = "0";
+                _briviLorForm.BWRYPictureBox.Name = _briviLorForm.BWRYDPictureBox.Name = _briviLorForm.BWPictureBox.Name = _briviLorForm.BWDPictureBox.Name = "0";
 
                 _briviLorForm.BWRYPictureBox.Image = _imageHelper.CropImage(UploadImages.imageDataList[0].bwryImage, 90, 54);
                 // FirstOrDefault takes the first dithered variant of each list.

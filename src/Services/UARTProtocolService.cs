@@ -104,8 +104,7 @@ namespace DORVANIA.Services
             // Config
             string jsonString = JsonSerializer.Serialize(new { command = "config_firmware", size = firmwareSize });
             (bool, object) configResponse = await Task.Run(() => SendConfigAsync(jsonString, 15));
-            (bool, object) configResponse2 = configResponse;
-            submit = configResponse2.Item1;
+            submit = configResponse.Item1;
 
             if (submit)
             {
