@@ -133,7 +133,7 @@ namespace DORVANIA
             BottomPanel = new System.Windows.Forms.Panel();
             // Anchoring to the bottom, left and right keeps the thumbnail strip pinned to the
             // lower edge if the parent resizes.
-            BottomPanel.Anchor = ((AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left) | AnchorStyles.Right)));
+            BottomPanel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             BottomPanel.Location = new Point(0, 395);
             BottomPanel.Name = "BottomPanel";
             BottomPanel.Size = new Size(769, 170);

@@ -163,7 +163,7 @@ namespace DORVANIA.Forms.Alert
                     Name = tempImageDatas[indexNo].orderNo.ToString(),
                     TextAlign = System.Drawing.ContentAlignment.MiddleLeft,
                     Size = new System.Drawing.Size(28, 32),
-                    ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(59)))), ((int)(((byte)(128)))), ((int)(((byte)(28))))),
+                    ForeColor = System.Drawing.Color.FromArgb(59, 128, 28),
                     Text = orderNo + " ",
                 };
                 Label orderFileNameLabel = new Label()
