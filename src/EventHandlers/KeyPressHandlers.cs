@@ -45,7 +45,7 @@ namespace DORVANIA.EventHandlers
                 _formInstance.ConnectButton.Enabled = false;
             }
             // BackSpace KeyNum = 8
-            if ((e.KeyChar < 48 || e.KeyChar > 57) && e.KeyChar != 8)
+            if ((e.KeyChar < 48 || e.KeyChar > 57) && e.KeyChar != (char)Keys.Back)
             {
                 // Only the digits 0 to 9 and Backspace get through. Any other key is discarded.
                 e.Handled = true;
